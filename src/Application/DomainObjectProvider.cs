@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Timer = Brilavel.EsuControl.Core.Common.Timer;
 
 namespace Brilavel.EsuControl.Core.Application
 {

@@ -1,6 +1,5 @@
 namespace Brilavel.EsuControl.Core.Application
 {
-    using Communication.Cryptography;
     using System.Collections.Generic;
     using System.ComponentModel;
 

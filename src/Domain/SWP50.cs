@@ -78,9 +78,7 @@ namespace Brilavel.EsuControl.Core.Domain
 		/// </summary>
 		/// <value>The type of the programmer.</value>
 		public ProgrammerType ProgrammerType {
-			// Always reads Swp50, whatever value ApplyInfo stored. The setter still raises
-			// PropertyChanged when the stored value changes.
-			get { return Brilavel.EsuControl.Core.ProgrammerType.Swp50; }
+			get { return _programmerType; }
 
 			private set {
 				if (_programmerType != value) {

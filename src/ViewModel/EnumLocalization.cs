@@ -1,6 +1,5 @@
 namespace Brilavel.EsuControl.Core.ViewModel
 {
-    using Brilavel.CrossMvvm.Core.Application;
     using Brilavel.CrossMvvm.Core.ViewModel;
     using System;
 

@@ -950,7 +950,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 
 
 			// Check response
-			if (response.State != ResponseState.Success)
+			if (response.State != ResponseState.OK)
 				throw new ResponseException("Response indicates error", response.State);
 
 

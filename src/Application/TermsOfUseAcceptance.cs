@@ -1,0 +1,7 @@
+namespace Brilavel.EsuControl.Core.Application
+{
+    // PLACEHOLDER: replaced by its real implementation.
+    public class TermsOfUseAcceptance
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Brilavel.EsuControl.Core.Communication.Communicator
+{
+    // PLACEHOLDER: replaced by its real implementation.
+    public class DeviceCommunicator
+    {
+    }
+}

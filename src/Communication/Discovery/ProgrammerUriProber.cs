@@ -1,0 +1,7 @@
+namespace Brilavel.EsuControl.Core.Communication.Discovery
+{
+    // PLACEHOLDER: replaced by its real implementation.
+    public class ProgrammerUriProber
+    {
+    }
+}

@@ -23,7 +23,8 @@ namespace Brilavel.EsuControl.Core
         }
 
         /// <summary>
-        /// Parses the dotted form, e.g. 172.31.0.1; anything else throws a FormatException.
+        /// Parses the dotted form, e.g. 172.31.0.1; anything else throws a FormatException or, for a
+        /// part above 255, an OverflowException.
         /// </summary>
         public static IpV4Address Parse(string address)
         {

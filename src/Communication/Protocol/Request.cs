@@ -215,7 +215,7 @@ namespace Brilavel.EsuControl.Core.Communication.Protocol
 
                 _byteStream.WriteByte((byte) byteCount);
             }
-            else if (!payload.EndsWith("\0"))
+            else if (!payload.EndsWith("\0", StringComparison.Ordinal))
             {
                 payload += "\0";
             }

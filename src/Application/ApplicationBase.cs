@@ -113,6 +113,7 @@ namespace Brilavel.EsuControl.Core.Application
 
             builder.RegisterType<ProgrammerUriProber>().As<IProgrammerDiscovery>();
             builder.RegisterType<ProgrammerProbingUriProvider>().As<IProgrammerUriCandidateProvider>().SingleInstance();
+            builder.RegisterType<Communication.Transmitter.TransmitterFactory>().As<Communication.Transmitter.ITransmitterFactory>().SingleInstance();
 
             // Communicators and clients are also created per resolve.
             builder.RegisterType<DeviceCommunicator>().As<IProgrammerCommunicator>().As<IOutletCommunicator>();

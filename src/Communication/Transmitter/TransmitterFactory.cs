@@ -1,0 +1,29 @@
+using System;
+
+namespace Brilavel.EsuControl.Core.Communication.Transmitter
+{
+    /// <summary>
+    /// Makes a transmitter from a programmer URI: tcp://host:port/ or serial://name/.
+    /// </summary>
+    public class TransmitterFactory : ITransmitterFactory
+    {
+        private const string SerialPrefix = "serial://";
+
+        public ITransmitter CreateTransmitterFromUri(string uri)
+        {
+            if (uri == null)
+                throw new ArgumentNullException("uri");
+
+            // The port name is taken as it stands: System.Uri would lower-case COM1 and can't take
+            // /dev/ttyUSB0 as a host.
+            if (uri.StartsWith(SerialPrefix, StringComparison.Ordinal) && uri.EndsWith("/", StringComparison.Ordinal) && uri.Length > SerialPrefix.Length + 1)
+                return new SerialTransmitter(uri.Substring(SerialPrefix.Length, uri.Length - SerialPrefix.Length - 1));
+
+            Uri tcpUri;
+            if (Uri.TryCreate(uri, UriKind.Absolute, out tcpUri) && tcpUri.Scheme == "tcp" && tcpUri.Port > 0)
+                return new TcpTransmitter(tcpUri.Host, tcpUri.Port);
+
+            throw new TransmitterException(string.Format("Unsupported programmer URI: {0}", uri));
+        }
+    }
+}

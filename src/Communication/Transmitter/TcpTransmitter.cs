@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Sockets;
-using Brilavel.EsuControl.Core.Common;
+using System.Threading;
 
 namespace Brilavel.EsuControl.Core.Communication.Transmitter
 {
@@ -27,8 +27,11 @@ namespace Brilavel.EsuControl.Core.Communication.Transmitter
             TcpClient client = new TcpClient();
             try
             {
-                if (!client.ConnectAsync(_host, _port).IgnoreExceptions().Wait(ConnectTimeout))
-                    throw new TimeoutException("Connection timed out.");
+                // A blocking connect needs no pool thread to complete (waiting on an asynchronous one
+                // can starve the pool, which the polling communicators keep busy); the timer only
+                // ends one that takes too long.
+                using (new Timer(state => client.Dispose(), null, ConnectTimeout, Timeout.Infinite))
+                    client.Connect(_host, _port);
 
                 client.ReceiveTimeout = ResponseTimeout;
                 client.SendTimeout = ResponseTimeout;

@@ -1,0 +1,74 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Brilavel.EsuControl.Core;
+using Brilavel.EsuControl.Core.ViewModel;
+using Xunit;
+
+namespace Brilavel.EsuControl.Tests
+{
+    /// <summary>Jobs 11 to 14 and 16: help, legal, about, menu navigation and the German resources.</summary>
+    [Collection("App")]
+    public class PageJobTests : AppTests
+    {
+        public PageJobTests(AppFixture app) : base(app)
+        {
+        }
+
+        [Fact]
+        public async Task Help_OpensTheManuals_AFailureIsReported()
+        {
+            var help = AppFixture.ViewModel<HelpViewModel>();
+            help.OpenProgrammerManualButtonPressed();
+            Assert.Equal("Manual_Programmer.pdf", App.Platform.Opened.Last());
+
+            App.Platform.MissingFile = "Manual_Outlet.pdf";
+            int popups = App.Popups.Count;
+            help.OpenOutletManualButtonPressed();
+            await App.Popups.WaitFor(StringResources.HelpView_OpenManualFailedTitle, popups);
+        }
+
+        [Fact]
+        public void Legal_TextsAreLoaded()
+        {
+            var legal = AppFixture.ViewModel<LegalViewModel>();
+            Assert.Contains("<h1>Terms of Use</h1>", legal.TermsOfUse.HtmlContent);
+            Assert.Contains("<h1>Privacy Policy</h1>", legal.PrivacyPolicy.HtmlContent);
+            Assert.Contains("<h1>Licenses</h1>", legal.Licenses.HtmlContent);
+        }
+
+        [Fact]
+        public void About_ShowsCompanyNameVersionAndCopyright()
+        {
+            var about = AppFixture.ViewModel<AboutViewModel>();
+            Assert.Equal(("Brilavel ESU Control", "Version " + Platform.Version, "© 2026 Brilavel"), (about.Title, about.Version, about.Copyright));
+        }
+
+        [Fact]
+        public void Menu_ClickShowsThePageAndSelectsTheItem()
+        {
+            var menu = (MenuViewModel)App.Main.MasterViewModel;
+            Assert.Equal(new[] { "Outlet configuration", "Settings", "Help", "Legal" }, menu.MenuItems.Select(item => item.Title));
+            try
+            {
+                menu.MenuItemClick(menu.MenuItems[1]);
+                Assert.IsType<SettingsViewModel>(App.Main.DetailViewModel);
+                Assert.Equal(new[] { false, true, false, false }, menu.MenuItems.Select(item => item.Selected));
+                menu.MenuItemClick(menu.AboutMenuItem);
+                Assert.IsType<AboutViewModel>(App.Main.DetailViewModel);
+                Assert.DoesNotContain(menu.MenuItems, item => item.Selected);
+            }
+            finally
+            {
+                menu.MenuItemClick(menu.MenuItems[0]);
+            }
+            Assert.IsType<OutletConfigurationViewModel>(App.Main.DetailViewModel);
+        }
+
+        [Fact]
+        public void GermanResources_ReturnTheirTexts()
+        {
+            Assert.Equal("Einstellungen", StringResources_de.AppNavigation_Settings);
+            Assert.Equal("Manual_Programmer.pdf", FileNameResources_de.Manuals_Programmer);
+        }
+    }
+}

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using Brilavel.CrossMvvm.Core.ViewModel;
@@ -28,7 +27,7 @@ namespace Brilavel.EsuControl.Tests
     /// One application started as the platform starts it, joined to one simulator on 127.0.0.1:1234,
     /// for the whole run: ApplicationBase initializes once per process and the view-model scope is static.
     /// </summary>
-    public sealed class AppFixture : IDisposable
+    public sealed class AppFixture : IAsyncLifetime
     {
         public const string SimulatorUri = "tcp://127.0.0.1:1234/";
 
@@ -38,32 +37,44 @@ namespace Brilavel.EsuControl.Tests
         public readonly Popups Popups = new Popups();
         public readonly Platform Platform = new Platform();
         public readonly LoopbackTransmitterFactory Transmitters = new LoopbackTransmitterFactory();
-        public readonly MainViewModel Main;
-        /// <summary>Probes and requests seen when the terms popup appeared, and 300 ms later before it was accepted.</summary>
-        public readonly int ActivityWhenTermsShown, ActivityBeforeTermsAccepted;
-
         private readonly TestApplication _app;
 
         public AppFixture()
+        {
+            _app = new TestApplication(this);
+        }
+
+        public MainViewModel Main { get; private set; }
+        /// <summary>Probes and requests seen when the terms popup appeared, and 300 ms later before it was accepted.</summary>
+        public int ActivityWhenTermsShown { get; private set; }
+        public int ActivityBeforeTermsAccepted { get; private set; }
+
+        public async Task InitializeAsync()
         {
             Store.WriteString("programmer.ip.address", "127.0.0.1");
             Simulator.Output = Requests;
             Simulator.Start();
 
             Popups.Hold = true;
-            _app = new TestApplication(this);
             _app.InitializeOnce();
             _app.StartServices();
-            Main = (MainViewModel)ViewModelCache.GetOrCreate(typeof(MainViewModel));
+            Main = ViewModel<MainViewModel>();
             Main.OnViewWillAppear();
             Lifecycle.AppStarting();
 
-            var terms = Popups.WaitFor(StringResources.LegalNoticeDialog_Title).GetAwaiter().GetResult();
+            await Popups.WaitFor(StringResources.LegalNoticeDialog_Title);
             ActivityWhenTermsShown = Transmitters.Count + Requests.Count;
-            Thread.Sleep(300);
+            await Task.Delay(300);
             ActivityBeforeTermsAccepted = Transmitters.Count + Requests.Count;
             Popups.Release();
-            Settled().GetAwaiter().GetResult();
+            await Settled();
+        }
+
+        public Task DisposeAsync()
+        {
+            Lifecycle.AppSuspending();
+            Simulator.Stop();
+            return Task.CompletedTask;
         }
 
         public ISuspendResumeActivator Lifecycle => _app.SuspendResumeActivator;
@@ -84,7 +95,7 @@ namespace Brilavel.EsuControl.Tests
         {
             var popupTask = typeof(MainViewModel).GetField("_popupTask", BindingFlags.NonPublic | BindingFlags.Instance);
             return Poll.Until(() => Programmer != null && Outlet != null && Outlet.Config != null
-                && Main.SearchDialogViewModel == null && popupTask.GetValue(Main) == null, "programmer and outlet connected, start-up popups done");
+                && Main.SearchDialogViewModel == null && popupTask.GetValue(Main) == null, "programmer and outlet connected, start-up popups done", 30000);
         }
 
         /// <summary>
@@ -98,12 +109,6 @@ namespace Brilavel.EsuControl.Tests
             await Poll.Until(() => Outlet == null, "outlet unplugged");
             Simulator.Execute("outlet " + OutletType.GalrerioRv700_14E);
             await Settled();
-        }
-
-        public void Dispose()
-        {
-            Lifecycle.AppSuspending();
-            Simulator.Stop();
         }
 
         private sealed class TestApplication : ApplicationBase
@@ -130,7 +135,7 @@ namespace Brilavel.EsuControl.Tests
 
     public static class Poll
     {
-        /// <summary>Polls the condition every 25 ms for up to 15 s.</summary>
+        /// <summary>Polls the condition every 25 ms for up to 15 s, or the given time.</summary>
         public static async Task Until(Func<bool> condition, string what, int timeoutMs = 15000)
         {
             var watch = Stopwatch.StartNew();

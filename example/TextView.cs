@@ -57,6 +57,10 @@ namespace Brilavel.EsuControl.Example
             try
             {
                 var value = property.GetValue(owner);
+                if (IsUntitled(property, value))
+                {
+                    return;
+                }
                 if (value == null || !expand || IsInline(value))
                 {
                     Console.WriteLine(line + ": " + Inline(value));
@@ -96,6 +100,14 @@ namespace Brilavel.EsuControl.Example
                 .Where(p => p.PropertyType == typeof(Action) || !typeof(Delegate).IsAssignableFrom(p.PropertyType))
                 .Where(p => p.PropertyType != typeof(IPopupService))
                 .ToArray();
+        }
+
+        /// <summary>
+        /// Most nested view models have no title; an empty one is left out.
+        /// </summary>
+        private static bool IsUntitled(PropertyInfo property, object value)
+        {
+            return property.Name == "Title" && value == null;
         }
 
         /// <summary>
@@ -151,7 +163,9 @@ namespace Brilavel.EsuControl.Example
             }
             var members = Properties(value)
                 .Where(p => IsPlain(p.PropertyType))
-                .Select(p => p.Name + "=" + Inline(p.GetValue(value)));
+                .Select(p => new { p.Name, Value = p.GetValue(value), Property = p })
+                .Where(m => !IsUntitled(m.Property, m.Value))
+                .Select(m => m.Name + "=" + Inline(m.Value));
             return "{" + string.Join(", ", members) + "}";
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -31,9 +30,8 @@ namespace Brilavel.EsuControl.Example
             _application.InitializeOnce();
             _application.StartServices();
             _mainViewModel = (MainViewModel)ViewModelCache.GetOrCreate(typeof(MainViewModel));
-            _mainViewModel.PropertyChanged += OnMainViewModelChanged;
-            _mainViewModel.OnViewWillAppear();
-            AppearView(_mainViewModel.DetailViewModel);
+            ViewPresenter.Present(_mainViewModel);
+            ViewPresenter.Present(_mainViewModel.DetailViewModel);
             _application.SuspendResumeActivator.AppStarting();
 
             // Input from a file or pipe is not on the screen, so it is echoed.
@@ -88,9 +86,8 @@ namespace Brilavel.EsuControl.Example
                     Console.WriteLine("Page: " + TextView.TitleOf(_mainViewModel.DetailViewModel));
                     break;
                 case "set":
-                    var owner = Root(ref argument);
-                    PropertyPath.SetValue(owner, argument, parts.Length > 2 ? parts[2] : string.Empty);
-                    Console.WriteLine(parts[1] + " = " + PropertyPath.GetValue(owner, argument));
+                    var value = PropertyPath.SetValue(Root(ref argument), argument, parts.Length > 2 ? parts[2] : string.Empty);
+                    Console.WriteLine(parts[1] + " = " + value);
                     break;
                 case "press":
                     var action = PropertyPath.GetValue(Root(ref argument), argument) as Action;
@@ -139,30 +136,6 @@ namespace Brilavel.EsuControl.Example
                 return _mainViewModel.SearchDialogViewModel;
             }
             return _mainViewModel.DetailViewModel;
-        }
-
-        /// <summary>
-        /// A view appears when the main view model shows it.
-        /// </summary>
-        private static void OnMainViewModelChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "DetailViewModel")
-            {
-                AppearView(_mainViewModel.DetailViewModel);
-            }
-            else if (e.PropertyName == "SearchDialogViewModel")
-            {
-                AppearView(_mainViewModel.SearchDialogViewModel);
-            }
-        }
-
-        private static void AppearView(IViewModel viewModel)
-        {
-            var viewModelBase = viewModel as ViewModelBase;
-            if (viewModelBase != null)
-            {
-                viewModelBase.OnViewWillAppear();
-            }
         }
     }
 }

@@ -24,9 +24,10 @@ namespace Brilavel.EsuControl.Example
         }
 
         /// <summary>
-        /// Sets the last property of the path from the text, converted to the property's type.
+        /// Sets the last property of the path from the text, converted to the property's type, and
+        /// returns the value it then has.
         /// </summary>
-        public static void SetValue(object root, string path, string text)
+        public static object SetValue(object root, string path, string text)
         {
             var separator = path.LastIndexOf('.');
             var owner = separator < 0 ? root : GetValue(root, path.Substring(0, separator));
@@ -37,6 +38,7 @@ namespace Brilavel.EsuControl.Example
                 throw new ArgumentException(name + " can't be set.");
             }
             property.SetValue(owner, Convert(text, property.PropertyType));
+            return property.GetValue(owner);
         }
 
         private static object Step(object target, string segment)

@@ -46,14 +46,17 @@ namespace Brilavel.EsuControl.Example
             }
         }
 
+        /// <summary>
+        /// Expanded: a list item by item, an object property by property, each on a line of its own.
+        /// </summary>
         private static void ShowProperty(object owner, PropertyInfo property, string indent, bool expand)
         {
-            var line = indent + property.Name;
             if (property.PropertyType == typeof(Action))
             {
                 Console.WriteLine(indent + "[button] " + property.Name);
                 return;
             }
+            var line = indent + property.Name;
             try
             {
                 var value = property.GetValue(owner);
@@ -115,8 +118,12 @@ namespace Brilavel.EsuControl.Example
         /// </summary>
         private static bool IsInline(object value)
         {
-            var type = value.GetType();
-            return IsPlain(type) || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(EnumBindingProxy<>));
+            return IsPlain(value.GetType()) || IsEnumPicker(value.GetType());
+        }
+
+        private static bool IsEnumPicker(Type type)
+        {
+            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(EnumBindingProxy<>);
         }
 
         private static bool IsPlain(Type type)
@@ -152,7 +159,7 @@ namespace Brilavel.EsuControl.Example
             {
                 return Convert.ToString(value, CultureInfo.InvariantCulture);
             }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(EnumBindingProxy<>))
+            if (IsEnumPicker(type))
             {
                 var items = ((IEnumerable)type.GetProperty("EnumStringItems").GetValue(value)).Cast<object>().Select((item, index) => index + " " + item);
                 return "SelectedIndex " + type.GetProperty("SelectedIndex").GetValue(value) + " of " + string.Join(" | ", items);

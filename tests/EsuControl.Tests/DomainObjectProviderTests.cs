@@ -36,7 +36,6 @@ namespace Brilavel.EsuControl.Tests
         {
             lock (_searches)
                 _searches.Add(cancellationToken);
-            // Only the first search finds the programmer.
             return _searches.Count == 1 ? Task.FromResult("tcp://127.0.0.1:1234/") : new TaskCompletionSource<string>().Task;
         }
 
@@ -59,7 +58,7 @@ namespace Brilavel.EsuControl.Tests
             }
         }
 
-        /// <summary>Starts the app and waits until the first search has connected and finished.</summary>
+        /// <summary>Waits until the first search has connected and finished.</summary>
         private FakeProgrammerCommunicator Connect()
         {
             _monitor.AppStarting();

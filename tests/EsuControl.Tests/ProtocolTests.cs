@@ -50,7 +50,7 @@ namespace Brilavel.EsuControl.Tests
             Assert.Equal(new byte[] { 0x01, 0xFF, 0xFE, 0x01, 0x02, 0x03, 0x04, 8, 7, 4, 3 }, Payload(request));
         }
 
-        [Fact(Skip = Faults.NullTerminator)]
+        [Fact]
         public void StringsGetExactlyOneNullTerminator()
         {
             var request = new Request(RequestClassId.System, 0x00, true);

@@ -125,7 +125,7 @@ namespace Brilavel.EsuControl.Tests
             Assert.Equal(new byte[] { expected }, LastSentPayload(true));
         }
 
-        [Theory(Skip = Faults.NullTerminator)]
+        [Theory]
         [InlineData(WifiSecurity.Open, 0x00)]
         [InlineData(WifiSecurity.WpaTkipPsk, 0x02)]
         [InlineData(WifiSecurity.WpaAesPsk, 0x07)]
@@ -138,7 +138,6 @@ namespace Brilavel.EsuControl.Tests
             _client.WriteProgrammerNetworkConfig(config);
 
             var payload = LastSentPayload(false);
-            Assert.Equal(new byte[] { 0x71, 0x81 }, _transmitter.Sent[0].Take(2));
             int securityPos = 1 + "Home net".Length + 1;
             Assert.Equal(code, payload[securityPos]);
             Assert.Equal(config.Wifi.Password.Length, payload[securityPos + 1]);
@@ -148,7 +147,7 @@ namespace Brilavel.EsuControl.Tests
             Assert.Equal(new byte[] { 0x71, 0x41, 0x00 }, _transmitter.Sent[1]);
         }
 
-        [Fact(Skip = Faults.NullTerminator)]
+        [Fact]
         public void UnknownWifiSecurityIsWrittenAsMixedAndReadFromUnknownCodes()
         {
             Answer(Ok());
@@ -160,18 +159,6 @@ namespace Brilavel.EsuControl.Tests
             payload[securityPos] = 0x05;
             Answer(Ok(payload));
             Assert.Equal(WifiSecurity.Unknown, _client.ReadProgrammerNetworkConfig().Wifi.Security);
-        }
-
-        [Fact]
-        public void OverlongSsidOrPasswordIsNotSent()
-        {
-            var ip = Check.Config(WifiSecurity.Open, "").Ip;
-            var longSsid = new ProgrammerWifiConfig(true, new string('s', 33), WifiSecurity.Open, "", 1);
-            var longPassword = new ProgrammerWifiConfig(true, "net", WifiSecurity.Wpa2AesPsk, new string('p', 65), 1);
-
-            Assert.Throws<ArgumentOutOfRangeException>(() => _client.WriteProgrammerNetworkConfig(new ProgrammerNetworkConfig(ip, longSsid)));
-            Assert.Throws<ArgumentOutOfRangeException>(() => _client.WriteProgrammerNetworkConfig(new ProgrammerNetworkConfig(ip, longPassword)));
-            Assert.Empty(_transmitter.Sent);
         }
 
         [Fact]

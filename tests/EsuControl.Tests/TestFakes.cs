@@ -6,12 +6,6 @@ using Xunit;
 
 namespace Brilavel.EsuControl.Tests
 {
-    /// <summary>Faults found in the first commit's code; the tests naming them are skipped until fixed.</summary>
-    public static class Faults
-    {
-        public const string NullTerminator = "Request.cs:218: culture-sensitive EndsWith(\"\\0\") is true for every string on ICU, so no terminator is added";
-    }
-
     /// <summary>In-memory preferences: one dictionary, values kept as written.</summary>
     public class MemoryPreferences : IAppPreferences
     {

@@ -85,7 +85,7 @@ namespace Brilavel.EsuControl.Tests
                 warning.Answer.SetResult(true);
                 await Poll.Until(() => !warner.IsWarningActive, "warning confirmed");
                 Assert.True(warner.IsBelowThreshold);
-                Assert.Single(App.Popups.Since(popups));
+                Assert.Single(App.Popups.Since(popups), popup => popup.Title == warning.Title);
             }
             finally
             {

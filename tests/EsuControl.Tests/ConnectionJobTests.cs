@@ -67,6 +67,7 @@ namespace Brilavel.EsuControl.Tests
             const string Tty = "/tmp/ttyESU-test";
             var settings = AppFixture.ViewModel<SettingsViewModel>();
             string uart = settings.Uart;
+            File.Delete(Tty); // a link left by a killed socat
             using var socat = Process.Start("socat", "pty,raw,echo=0,link=" + Tty + " tcp:127.0.0.1:1234");
             try
             {
@@ -86,6 +87,7 @@ namespace Brilavel.EsuControl.Tests
                 await App.Settled();
                 if (!socat.HasExited)
                     socat.Kill();
+                File.Delete(Tty);
             }
         }
 

@@ -16,7 +16,7 @@ namespace Brilavel.EsuControl.Core.ViewModel
     /// </summary>
     public class OutletConfigurationViewModel : ViewModelBase
     {
-        private const int UserBandCount = 32;
+        private const int _userBandCount = 32;
 
         private readonly IOutletProvider _outletProvider;
 
@@ -38,7 +38,7 @@ namespace Brilavel.EsuControl.Core.ViewModel
             Title = StringResources.OutletView_Title;
 
             var userBands = new List<UserBandModel>();
-            for (int userBand = 1; userBand <= UserBandCount; userBand++)
+            for (int userBand = 1; userBand <= _userBandCount; userBand++)
             {
                 var model = new UserBandModel { UserBand = userBand };
                 model.PropertyChanged += OnUserBandPropertyChanged;

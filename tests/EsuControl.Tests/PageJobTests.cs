@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Brilavel.EsuControl.Core;
@@ -65,10 +66,19 @@ namespace Brilavel.EsuControl.Tests
         }
 
         [Fact]
-        public void GermanResources_ReturnTheirTexts()
+        public void German_TheAppShowsItsGermanTexts()
         {
-            Assert.Equal("Einstellungen", StringResources_de.AppNavigation_Settings);
-            Assert.Equal("Manual_Programmer.pdf", FileNameResources_de.Manuals_Programmer);
+            CultureInfo culture = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("Info", new MenuViewModel(App.Resolve<IAppNavigation>()).AboutMenuItem.Title);
+            }
+            finally
+            {
+                CultureInfo.CurrentUICulture = culture;
+            }
+            Assert.Equal(("Einstellungen", "Manual_Programmer.pdf"), (StringResources_de.AppNavigation_Settings, FileNameResources_de.Manuals_Programmer));
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Brilavel.EsuControl.Core.Communication.Communicator
     {
         #region Attributes
 
-        private const int PollingInterval = 1000;
+        private const int _pollingInterval = 1000;
 
         private readonly Swp50Client _client;
         private readonly bool _isOutletCommunicator;
@@ -245,7 +245,7 @@ namespace Brilavel.EsuControl.Core.Communication.Communicator
             while (!token.IsCancellationRequested)
             {
                 await Task.Run(() => PollOnce(token)).ConfigureAwait(false);
-                await Task.Delay(PollingInterval, token).ConfigureAwait(false);
+                await Task.Delay(_pollingInterval, token).ConfigureAwait(false);
             }
         }
 

@@ -17,7 +17,7 @@ namespace Brilavel.EsuControl.Core.Communication.Discovery
         /// Pause between two rounds over the candidates, so that refused connections are not
         /// retried in a tight loop.
         /// </summary>
-        private const int RoundPause = 500;
+        private const int _roundPause = 500;
 
         private readonly IProgrammerUriCandidateProvider _candidateProvider;
         private readonly ITransmitterFactory _transmitterFactory;
@@ -60,7 +60,7 @@ namespace Brilavel.EsuControl.Core.Communication.Discovery
                         return uri;
                 }
             }
-            while (candidates.Count > 0 && stopwatch.ElapsedMilliseconds + RoundPause < timeout && !cancellationToken.WaitHandle.WaitOne(RoundPause));
+            while (candidates.Count > 0 && stopwatch.ElapsedMilliseconds + _roundPause < timeout && !cancellationToken.WaitHandle.WaitOne(_roundPause));
 
             cancellationToken.ThrowIfCancellationRequested();
             throw new TransmitterException("No programmer answered.");

@@ -9,7 +9,7 @@ namespace Brilavel.EsuControl.Core.Communication.Transmitter
     /// </summary>
     public class SerialTransmitter : StreamTransmitter<SerialPort>
     {
-        private const int BaudRate = 115200;
+        private const int _baudRate = 115200;
 
         private readonly string _portName;
 
@@ -24,9 +24,9 @@ namespace Brilavel.EsuControl.Core.Communication.Transmitter
 
         protected override SerialPort Open()
         {
-            SerialPort port = new SerialPort(_portName, BaudRate, Parity.None, 8, StopBits.One);
-            port.ReadTimeout = ResponseTimeout;
-            port.WriteTimeout = ResponseTimeout;
+            SerialPort port = new SerialPort(_portName, _baudRate, Parity.None, 8, StopBits.One);
+            port.ReadTimeout = _responseTimeout;
+            port.WriteTimeout = _responseTimeout;
             port.Open();
             return port;
         }

@@ -11,8 +11,8 @@ namespace Brilavel.EsuControl.Core.Communication.Transmitter
     /// </summary>
     public abstract class StreamTransmitter<TConnection> : ITransmitter where TConnection : class, IDisposable
     {
-        protected const int ConnectTimeout = 1000;
-        protected const int ResponseTimeout = 2000;
+        protected const int _connectTimeout = 1000;
+        protected const int _responseTimeout = 2000;
 
         private readonly object _requestLock = new object();
         private TConnection _connection;

@@ -30,11 +30,11 @@ namespace Brilavel.EsuControl.Core.Communication.Transmitter
                 // A blocking connect needs no pool thread to complete (waiting on an asynchronous one
                 // can starve the pool, which the polling communicators keep busy); the timer only
                 // ends one that takes too long.
-                using (new Timer(state => client.Dispose(), null, ConnectTimeout, Timeout.Infinite))
+                using (new Timer(state => client.Dispose(), null, _connectTimeout, Timeout.Infinite))
                     client.Connect(_host, _port);
 
-                client.ReceiveTimeout = ResponseTimeout;
-                client.SendTimeout = ResponseTimeout;
+                client.ReceiveTimeout = _responseTimeout;
+                client.SendTimeout = _responseTimeout;
                 return client;
             }
             catch

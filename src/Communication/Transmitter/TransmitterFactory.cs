@@ -7,7 +7,7 @@ namespace Brilavel.EsuControl.Core.Communication.Transmitter
     /// </summary>
     public class TransmitterFactory : ITransmitterFactory
     {
-        private const string SerialPrefix = "serial://";
+        private const string _serialPrefix = "serial://";
 
         public ITransmitter CreateTransmitterFromUri(string uri)
         {
@@ -16,8 +16,8 @@ namespace Brilavel.EsuControl.Core.Communication.Transmitter
 
             // The port name is taken as it stands: System.Uri would lower-case COM1 and can't take
             // /dev/ttyUSB0 as a host.
-            if (uri.StartsWith(SerialPrefix, StringComparison.Ordinal) && uri.EndsWith("/", StringComparison.Ordinal) && uri.Length > SerialPrefix.Length + 1)
-                return new SerialTransmitter(uri.Substring(SerialPrefix.Length, uri.Length - SerialPrefix.Length - 1));
+            if (uri.StartsWith(_serialPrefix, StringComparison.Ordinal) && uri.EndsWith("/", StringComparison.Ordinal) && uri.Length > _serialPrefix.Length + 1)
+                return new SerialTransmitter(uri.Substring(_serialPrefix.Length, uri.Length - _serialPrefix.Length - 1));
 
             Uri tcpUri;
             if (Uri.TryCreate(uri, UriKind.Absolute, out tcpUri) && tcpUri.Scheme == "tcp" && tcpUri.Port > 0)

@@ -209,7 +209,7 @@ namespace Brilavel.EsuControl.Core.Application
         {
             if (_discoveryTask == null)
             {
-                _discoveryCancellation = new CancellationTokenSource();
+                CancellationTokenSource cancellation = _discoveryCancellation = new CancellationTokenSource();
                 // The guard above allows only one search at a time. A timer tick that arrives
                 // while a search is running does nothing.
                 _discoveryTask = _discovery.DiscoverProgrammerUriAsync(_discoveryCancellation.Token, _discoveryTimeout).IgnoreExceptions();
@@ -217,22 +217,26 @@ namespace Brilavel.EsuControl.Core.Application
                 {
                     // A failed search tears down any old connection and leaves the timer running,
                     // so the next tick searches again.
-                    if (_discoveryTask.IsFaulted)
+                    if (t.IsFaulted)
                     {
                         OnNoProgrammerFound();
                     }
-                    else if (!_discoveryTask.IsCanceled)
+                    else if (!t.IsCanceled)
                     {
                         // On success the timer is stopped before connecting, so no further
                         // searches run while the programmer is connected.
                         _discoveryTimer.Stop();
-                        OnProgrammerFound(_discoveryTask.Result);
+                        OnProgrammerFound(t.Result);
                     }
                     // These fields are cleared after every outcome, so the next InitiateDiscovery
-                    // can start a fresh search.
-                    _discoveryCancellation.Cancel();
-                    _discoveryTask = null;
-                    _discoveryCancellation = null;
+                    // can start a fresh search, unless an abort has already handed them to a newer
+                    // search.
+                    cancellation.Cancel();
+                    if (_discoveryTask == t)
+                    {
+                        _discoveryTask = null;
+                        _discoveryCancellation = null;
+                    }
                 });
             }
         }

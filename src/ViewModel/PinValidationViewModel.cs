@@ -79,7 +79,7 @@ namespace Brilavel.EsuControl.Core.ViewModel
 
         private async void OnEnteredPinChanged()
         {
-            if (EnteredPin.Length != 4)
+            if (EnteredPin == null || EnteredPin.Length != 4)
             {
                 return;
             }

@@ -19,6 +19,8 @@ namespace Brilavel.EsuControl.Tests
         private readonly SuspendResumeMonitor _monitor;
         private readonly DomainObjectProvider _provider;
         private readonly List<CancellationToken> _searches = new List<CancellationToken>();
+        private readonly List<TaskCompletionSource<string>> _pendingSearches = new List<TaskCompletionSource<string>>();
+        private bool _firstSearchAnswers = true;
         private volatile FakeProgrammerCommunicator _communicator;
         private int _programmerChanges;
 
@@ -35,8 +37,14 @@ namespace Brilavel.EsuControl.Tests
         public Task<string> DiscoverProgrammerUriAsync(CancellationToken cancellationToken, int timeout = 0)
         {
             lock (_searches)
+            {
                 _searches.Add(cancellationToken);
-            return _searches.Count == 1 ? Task.FromResult("tcp://127.0.0.1:1234/") : new TaskCompletionSource<string>().Task;
+                if (_searches.Count == 1 && _firstSearchAnswers)
+                    return Task.FromResult("tcp://127.0.0.1:1234/");
+                var search = new TaskCompletionSource<string>();
+                _pendingSearches.Add(search);
+                return search.Task;
+            }
         }
 
         public IProgrammerCommunicator CreateProgrammerCommunicator(string uri) => _communicator = new FakeProgrammerCommunicator();
@@ -94,6 +102,23 @@ namespace Brilavel.EsuControl.Tests
             Assert.Equal(0, _programmerChanges);
             Assert.True(communicator.Disposed);
             Assert.Equal(1, Searches);
+        }
+
+        [Fact]
+        public void AnAbortedSearchThatEndsLateLeavesTheNextSearchAlone()
+        {
+            _firstSearchAnswers = false;
+            _monitor.AppStarting();
+            _monitor.AppSuspending();
+            _monitor.AppResuming();
+            Assert.Equal(2, Searches);
+
+            _pendingSearches[0].SetCanceled();
+            Thread.Sleep(200);
+            _pendingSearches[1].SetException(new TransmitterException("no programmer"));
+
+            // The timer that the resume started still runs, so its next tick searches again.
+            WaitUntil(() => Searches == 3, 7000);
         }
 
         private class FakeProgrammerCommunicator : IProgrammerCommunicator

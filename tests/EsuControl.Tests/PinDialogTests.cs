@@ -25,6 +25,7 @@ namespace Brilavel.EsuControl.Tests
 
             dialog.EnteredPin = "123";
             dialog.EnteredPin = "12a4";
+            dialog.EnteredPin = null;
             Assert.Empty(_pins);
 
             dialog.EnteredPin = "1234";

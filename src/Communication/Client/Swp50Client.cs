@@ -77,7 +77,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public ProgrammerType ReadProgrammerType()
 		{
-			byte protocolType = PerformRequest(new Request(RequestClassId.System, 0x00, false, 0)).GetPayloadAsByte();
+			byte protocolType = PerformRequest(new Request(RequestClassId.System, (int)RequestParameterSystemId.Type, false, 0)).GetPayloadAsByte();
 
 			return ConvertToProgrammerType(protocolType);
 		}
@@ -91,7 +91,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public string ReadProgrammerSerialNumber()
 		{
-			return PerformRequest(new Request(RequestClassId.System, 0x01, false, 0)).GetPayloadAsString();
+			return PerformRequest(new Request(RequestClassId.System, (int)RequestParameterSystemId.SerialNumber, false, 0)).GetPayloadAsString();
 		}
 
 
@@ -103,7 +103,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public string ReadProgrammerSoftwareVersion()
 		{
-			return PerformRequest(new Request(RequestClassId.System, 0x03, false, 0)).GetPayloadAsString();
+			return PerformRequest(new Request(RequestClassId.System, (int)RequestParameterSystemId.SoftwareVersion, false, 0)).GetPayloadAsString();
 		}
 
 
@@ -115,7 +115,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public string ReadProgrammerHardwareVersion()
 		{
-			return PerformRequest(new Request(RequestClassId.System, 0x04, false, 0)).GetPayloadAsString();
+			return PerformRequest(new Request(RequestClassId.System, (int)RequestParameterSystemId.HardwareVersion, false, 0)).GetPayloadAsString();
 		}
 
 
@@ -127,7 +127,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public int ReadProgrammerChargeOfBattery()
 		{
-			Response response = PerformRequest(new Request(RequestClassId.System, 0x05, false, 0));
+			Response response = PerformRequest(new Request(RequestClassId.System, (int)RequestParameterSystemId.BatteryCharge, false, 0));
 
 			// The first byte of this payload is read and dropped; the charge level is the second
 			// byte. ReadProgrammerIsBatteryCharging sends the same request but tests bit 7 of the
@@ -146,7 +146,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public bool ReadProgrammerIsBatteryCharging()
 		{
-			byte bits = PerformRequest(new Request(RequestClassId.System, 0x05, false, 0)).GetPayloadAsByte();
+			byte bits = PerformRequest(new Request(RequestClassId.System, (int)RequestParameterSystemId.BatteryCharge, false, 0)).GetPayloadAsByte();
 
 			// Bit 7 of the first payload byte is the charging flag; the other bits are not used
 			// here.
@@ -162,7 +162,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public bool ReadProgrammerIntelligentPowerSavingEnabled()
 		{
-			return PerformRequest(new Request(RequestClassId.System, 0x2D, false, 0)).GetPayloadAsBool();
+			return PerformRequest(new Request(RequestClassId.System, (int)RequestParameterSystemId.IntelligentPowerSaving, false, 0)).GetPayloadAsBool();
 		}
 
 
@@ -174,7 +174,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </param>
 		public void WriteProgrammerIntelligentPowerSavingEnabled(bool enabled)
 		{
-			Request request = new Request(RequestClassId.System, 0x2D, true, 0);
+			Request request = new Request(RequestClassId.System, (int)RequestParameterSystemId.IntelligentPowerSaving, true, 0);
 
 			request.AddPayload(enabled);
 
@@ -195,7 +195,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		{
 			// The fields must be read in this exact order because each GetPayloadAs call reads on
 			// from where the previous one stopped.
-			Response response = PerformRequest(new Request(RequestClassId.Ip, 0x01, false, 0));
+			Response response = PerformRequest(new Request(RequestClassId.Ip, (int)RequestParameterIpId.IpWifiConfig, false, 0));
 
 			// WiFi
 			bool wiFiClientModeEnabled = response.GetPayloadAsBool();
@@ -240,7 +240,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 				throw new ArgumentOutOfRangeException("networkConfig", "Wifi key may not exceed 64 characters.");
 
 
-			Request request = new Request(RequestClassId.Ip, 0x01, true, 0);
+			Request request = new Request(RequestClassId.Ip, (int)RequestParameterIpId.IpWifiConfig, true, 0);
 
 			request.AddPayload(wifiConfig.ClientMode);
 			// The SSID goes out without a length prefix and the password with one, matching the
@@ -302,7 +302,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public OutletType ReadOutletType(int address = 0)
 		{
-			short moduleType = PerformRequest(new Request(RequestClassId.Outlet, 0x00, false, address)).GetPayloadAsShort();
+			short moduleType = PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.Type, false, address)).GetPayloadAsShort();
 
 			return ConvertToOutletType(moduleType);
 		}
@@ -320,7 +320,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public int ReadOutletSerialNumber(int address = 0)
 		{
-			int serialNumber = PerformRequest(new Request(RequestClassId.Outlet, 0x01, false, address)).GetPayloadAsInt();
+			int serialNumber = PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.SerialNumber, false, address)).GetPayloadAsInt();
 
 			// Calculate scrambling key (sum of all bytes of the serial number)
 			_scramblingKey = 0x00;
@@ -354,7 +354,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public int ReadOutletProductNumber(int address = 0)
 		{
-			return PerformRequest(new Request(RequestClassId.Outlet, 0x02, false, address)).GetPayloadAsInt();
+			return PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.ProductNumber, false, address)).GetPayloadAsInt();
 		}
 
 
@@ -370,7 +370,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public string ReadOutletVersion(int address = 0)
 		{
-			short version = PerformRequest(new Request(RequestClassId.Outlet, 0x03, false, address)).GetPayloadAsShort();
+			short version = PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.Version, false, address)).GetPayloadAsShort();
 
 			// Each nibble of the 16-bit word becomes one decimal field, e.g. 0x1203 gives
 			// "V1.2.03". A nibble above 9 prints as two digits, e.g. 0x120C gives "V1.2.012".
@@ -396,7 +396,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		{
 			// The payload is treated as unsigned seconds, so values with the top bit set map to
 			// dates after 2038 and never to dates before 1970.
-			UInt32 epochSeconds = (UInt32)(PerformRequest(new Request(RequestClassId.Outlet, 0x14, false, address)).GetPayloadAsInt());
+			UInt32 epochSeconds = (UInt32)(PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.LastProgrammed, false, address)).GetPayloadAsInt());
 
 			DateTime epochStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 			DateTime epochTimestamp = epochStart.AddSeconds(epochSeconds);
@@ -424,7 +424,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 			int epochSeconds = (int)(lastProgrammed - epochStart).TotalSeconds;
 
 
-			Request request = new Request(RequestClassId.Outlet, 0x14, true, address);
+			Request request = new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.LastProgrammed, true, address);
 
 			request.AddPayload(epochSeconds);
 
@@ -444,7 +444,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		/// </returns>
 		public OutletStatusFlags ReadOutletStatus(int address = 0)
 		{
-			byte bits = PerformRequest(new Request(RequestClassId.Outlet, 0x05, false, address)).GetPayloadAsByte();
+			byte bits = PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.Status, false, address)).GetPayloadAsByte();
 
 			return ConvertToOutletStatusFlags(bits);
 		}
@@ -466,7 +466,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 
 			// The payload is descrambled with the key from the last serial read before it is
 			// decoded, so a key taken from another outlet gives wrong values.
-			return PerformRequest(new Request(RequestClassId.Outlet, 0x10, false, address)).Descramble(_scramblingKey).GetPayloadAsInt();
+			return PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.UserBandSettings, false, address)).Descramble(_scramblingKey).GetPayloadAsInt();
 		}
 
 
@@ -485,7 +485,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 			CheckScramblingKey();
 
 
-			Request request = new Request(RequestClassId.Outlet, 0x10, true, address);
+			Request request = new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.UserBandSettings, true, address);
 
 			request.AddPayload(ubs);
 
@@ -509,7 +509,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		{
 			CheckScramblingKey();
 
-			byte mode = PerformRequest(new Request(RequestClassId.Outlet, 0x11, false, address)).Descramble(_scramblingKey).GetPayloadAsByte();
+			byte mode = PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.Mode, false, address)).Descramble(_scramblingKey).GetPayloadAsByte();
 
 			return ConvertToOutletMode(mode);
 		}
@@ -530,7 +530,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 			CheckScramblingKey();
 
 
-			Request request = new Request(RequestClassId.Outlet, 0x11, true, address);
+			Request request = new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.Mode, true, address);
 
 			request.AddPayload(ConvertFromOutletMode(mode));
 
@@ -551,7 +551,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		public bool ReadOutletPinProtected(int address = 0)
 		{
 			// Unlike the other protected values, this read uses no key and is not descrambled.
-			short pin = PerformRequest(new Request(RequestClassId.Outlet, 0x12, false, address)).GetPayloadAsShort();
+			short pin = PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.PinCode, false, address)).GetPayloadAsShort();
 
 			// The top bit of the 16-bit PIN word marks protection, so a negative short means
 			// protected. This read is not descrambled and needs no key.
@@ -575,7 +575,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 			CheckPinCodeRange(pin);
 
 
-			Request request = new Request(RequestClassId.Outlet, 0x12, true, address);
+			Request request = new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.PinCode, true, address);
 
 			// Bit 15 is set on top of the 14-bit PIN, e.g. PIN 1234 (0x04D2) is sent as 0x84D2
 			// before scrambling. Casting to short makes the value negative, which is intended.
@@ -604,7 +604,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 			CheckPinCodeRange(pin);
 
 
-			Request request = new Request(RequestClassId.Outlet, 0x18, true, address);
+			Request request = new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.WriteEnable, true, address);
 
 			request.AddPayload((short)pin);
 
@@ -645,7 +645,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 			CheckPinCodeRange(pin);
 
 
-			Request request = new Request(RequestClassId.Outlet, 0x18, true, address);
+			Request request = new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.WriteEnable, true, address);
 
 			// Bit 14 is set instead of bit 15 on the same request ID as CheckPinCode, e.g. PIN
 			// 1234 goes out as 0x44D2. CheckPinCodeRange keeps the PIN below 0x4000, so it cannot
@@ -670,7 +670,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		{
 			CheckScramblingKey();
 
-			byte mode = PerformRequest(new Request(RequestClassId.Outlet, 0x13, false, address)).Descramble(_scramblingKey).GetPayloadAsByte();
+			byte mode = PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.ServiceLed, false, address)).Descramble(_scramblingKey).GetPayloadAsByte();
 
 			// Any nonzero byte counts as on, not only 1.
 			return (mode >= 1);
@@ -692,7 +692,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 			CheckScramblingKey();
 
 
-			Request request = new Request(RequestClassId.Outlet, 0x13, true, address);
+			Request request = new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.ServiceLed, true, address);
 
 			request.AddPayload(on);
 
@@ -709,7 +709,7 @@ namespace Brilavel.EsuControl.Core.Communication.Client
 		public void ResetOutletToFactoryDefaults(int address = 0)
 		{
 			// Factory reset is sent unscrambled and needs no key.
-			PerformRequest(new Request(RequestClassId.Outlet, 0x1f, true, address));
+			PerformRequest(new Request(RequestClassId.Outlet, (int)RequestParameterOutletId.ResetToDefaults, true, address));
 		}
 
 

@@ -15,22 +15,20 @@ namespace Brilavel.EsuControl.Core.Application
 
         /// <summary>
         /// Static fields initialize in the order they are written, so this must stay below the
-        /// three addresses it uses. Its literals repeat _defaultIpDhcp, _defaultWifiClientMode,
-        /// _defaultWifiSsid, _defaultWifiSecurity, _defaultWifiPassword and _defaultWifiChannel;
-        /// changing one side alone makes DefaultNetworkConfig differ from what a fresh store loads.
+        /// three addresses it uses.
         /// </summary>
         private static readonly ProgrammerNetworkConfig _defaultNetworkConfig = new ProgrammerNetworkConfig(
             new ProgrammerIpConfig(
-                true,
+                _defaultIpDhcp,
                 _defaultIpAddress,
                 _defaultIpSubnetMask,
                 _defaultIpGateway),
             new ProgrammerWifiConfig(
-                false,
-                "RVP 700",
-                WifiSecurity.Open,
-                string.Empty,
-                1));
+                _defaultWifiClientMode,
+                _defaultWifiSsid,
+                _defaultWifiSecurity,
+                _defaultWifiPassword,
+                _defaultWifiChannel));
 
         // Keys for the preferences
         private const string _termsOfUseVersionAcceptedKey = "app.termsOfUseVersionAccepted";

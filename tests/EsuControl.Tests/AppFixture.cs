@@ -285,7 +285,7 @@ namespace Brilavel.EsuControl.Tests
         }
     }
 
-    /// <summary>Every job test class shares the application; each test starts with default popup answers.</summary>
+    /// <summary>Every test class derived from this shares the application; each test starts with default popup answers.</summary>
     public abstract class AppTests
     {
         protected readonly AppFixture App;

@@ -7,14 +7,14 @@ using Xunit;
 
 namespace Brilavel.EsuControl.Tests
 {
-    /// <summary>Jobs 4 to 7: outlet details, configuration, PIN and factory reset.</summary>
+    /// <summary>Outlet details, configuration, PIN and factory reset.</summary>
     [Collection("App")]
-    public class OutletJobTests : AppTests
+    public class OutletTests : AppTests
     {
         private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         private readonly OutletConfigurationViewModel _page = AppFixture.ViewModel<OutletConfigurationViewModel>();
 
-        public OutletJobTests(AppFixture app) : base(app)
+        public OutletTests(AppFixture app) : base(app)
         {
         }
 

@@ -7,11 +7,11 @@ using Xunit;
 
 namespace Brilavel.EsuControl.Tests
 {
-    /// <summary>Jobs 11 to 14 and 16: help, legal, about, menu navigation and the German resources.</summary>
+    /// <summary>Help, legal, about, menu navigation and the German resources.</summary>
     [Collection("App")]
-    public class PageJobTests : AppTests
+    public class PageTests : AppTests
     {
-        public PageJobTests(AppFixture app) : base(app)
+        public PageTests(AppFixture app) : base(app)
         {
         }
 

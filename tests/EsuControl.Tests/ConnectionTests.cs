@@ -10,11 +10,11 @@ using Xunit;
 
 namespace Brilavel.EsuControl.Tests
 {
-    /// <summary>Jobs 1, 2, 3 and 15: start, finding the programmer over TCP and serial, suspend and resume.</summary>
+    /// <summary>Start, finding the programmer over TCP and serial, suspend and resume.</summary>
     [Collection("App")]
-    public class ConnectionJobTests : AppTests
+    public class ConnectionTests : AppTests
     {
-        public ConnectionJobTests(AppFixture app) : base(app)
+        public ConnectionTests(AppFixture app) : base(app)
         {
         }
 

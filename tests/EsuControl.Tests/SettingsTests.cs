@@ -6,13 +6,13 @@ using Xunit;
 
 namespace Brilavel.EsuControl.Tests
 {
-    /// <summary>Jobs 8 to 10: settings, the programmer's network settings and the battery warning.</summary>
+    /// <summary>Settings, the programmer's network settings and the battery warning.</summary>
     [Collection("App")]
-    public class SettingsJobTests : AppTests
+    public class SettingsTests : AppTests
     {
         private readonly SettingsViewModel _settings = AppFixture.ViewModel<SettingsViewModel>();
 
-        public SettingsJobTests(AppFixture app) : base(app)
+        public SettingsTests(AppFixture app) : base(app)
         {
         }
 
